@@ -15,7 +15,7 @@ public class internalTipObject
 
 /// <summary>
 /// Shows tips from ListOfTips in order, each when the game timer passes its SecondsToShow, only in
-/// standard mode on level 0.
+/// Normal mode on level 0.
 /// </summary>
 public class InGameTipsSystemManager : MonoBehaviour
 {
@@ -53,7 +53,7 @@ public class InGameTipsSystemManager : MonoBehaviour
     {
         
         Debug.Log("InitTipsSystem");
-        if (mAppStatesManager.gamePageState.CurrentGameMode == GameMode.StandardMode &&  mAppStatesManager.gamePageState.ActualLevelNumber == 0)
+        if (mAppStatesManager.gamePageState.CurrentGameMode == GameMode.Normal &&  mAppStatesManager.gamePageState.ActualLevelNumber == 0)
         {           
             ResetTipsSystem();
             RunCheckCycle = true;

@@ -39,6 +39,7 @@ public class LevelItemPrefabManager : MonoBehaviour
         LevelNumber = levelNumber;
         StarsGained = stars;
         ItemStatus = status;
+        LevelsGroup = levelsGroup;
 
         LevelNumberLabel_TMP.text = (LevelNumber + 1).ToString();
 

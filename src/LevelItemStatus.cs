@@ -1,0 +1,10 @@
+/// <summary>
+/// How a level item is shown in the level select list.
+/// </summary>
+public enum LevelItemStatus
+{
+    Completed,
+    NotCompleted,
+    Unlockable,
+    Locked
+}

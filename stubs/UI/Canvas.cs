@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.Canvas: only its enabled flag (inherited from Behaviour).
+namespace UnityEngine
+{
+    public class Canvas : Behaviour
+    {
+    }
+}
