@@ -60,7 +60,7 @@ public class GameConsole
         return "";
     }
 
-    // The mouse through the touch panel's pointer handlers: down, six moves, up.
+    // The mouse through the touch panel's pointer handlers: down, six moves, up, each in a frame.
     private string Drag(float dx, float dy)
     {
         TouchPanelManager panel = TouchPanelManager.current;
@@ -70,15 +70,13 @@ public class GameConsole
         }
         PointerEventData data = new PointerEventData();
         data.pressPosition = new Vector2(540, 960);
-        panel.OnPointerDown();
+        EngineHost.Step(panel.OnPointerDown);
         for (int i = 1; i <= 6; i++)
         {
             data.position = data.pressPosition + new Vector2(dx * i / 6f, dy * i / 6f);
-            panel.OnDragDelegate(data);
-            EngineHost.Step();
+            EngineHost.Step(() => panel.OnDragDelegate(data));
         }
-        panel.OnPointerUp();
-        EngineHost.Step();
+        EngineHost.Step(panel.OnPointerUp);
         return "";
     }
 
@@ -107,7 +105,9 @@ public class GameConsole
         {
             return name + " is disabled";
         }
-        found.onClick.Invoke();
+        // A page that the press loads is built next frame and starts the frame after.
+        EngineHost.Step(found.onClick.Invoke);
+        EngineHost.Step();
         EngineHost.Step();
         return "";
     }
@@ -148,7 +148,7 @@ public class GameConsole
             {
                 if (source.isPlaying)
                 {
-                    playing.Add(source.gameObject.name + (source.clip != null ? " (" + source.clip.name + ")" : "") + (AudioListener.pause && !source.ignoreListenerPause ? " paused" : ""));
+                    playing.Add(source.gameObject.name + (source.clip != null && source.clip.name != source.gameObject.name ? " (" + source.clip.name + ")" : "") + (AudioListener.pause && !source.ignoreListenerPause ? " paused" : ""));
                 }
             }
         }
@@ -257,6 +257,21 @@ public class GameConsole
         text.AppendLine("  helix wire " + Hex(helix.GetColor("_V_WIRE_Color")) + " solid " + Hex(helix.GetColor("_Color"))
             + ", bend " + bend._V_CW_Bend_X.ToString("F2", CultureInfo.InvariantCulture) + "/" + bend._V_CW_Bend_Y.ToString("F2", CultureInfo.InvariantCulture)
             + ", vignette " + (vignette.vignetteEnabled ? "on" : "off"));
+        List<string> effects = new List<string>();
+        foreach (GameObject root in EngineHost.RootObjects())
+        {
+            foreach (ParticleSystem effect in root.GetComponentsInChildren<ParticleSystem>())
+            {
+                if (effect.isPlaying)
+                {
+                    effects.Add(effect.gameObject.name);
+                }
+            }
+        }
+        if (effects.Count > 0)
+        {
+            text.AppendLine("  effects " + string.Join(" ", effects));
+        }
         List<string> popups = new List<string>();
         foreach (TextMeshPro popup in InGameContextualInfoManager.current.LevelContainer.gameObject.GetComponentsInChildren<TextMeshPro>())
         {

@@ -199,11 +199,12 @@ public class SceneBuilder
         Set(hud, "mCanvas", inGame.GetComponent<Canvas>());
         Place(hud, hud.transform, "PauseButton", "LevelCompletitionSlider", "BoltScore_TMP", "SectorLabel_TMP", "EnergySliderImage");
         Click(hud, "PauseButton", game.PauseGame_BTN);
-        Make<InGameCommentaryActionSystem>("Commentary", inGame.transform);
+        InGameCommentaryActionSystem commentary = Make<InGameCommentaryActionSystem>("Commentary", inGame.transform);
+        Place(commentary, commentary.transform, "ComboTextContainer");
+        Place(commentary, ((GameObject)Get(commentary, "ComboTextContainer")).transform, "ComboText_TMP", "ComboChainNumberText_TMP", "ComboScoreText_TMP");
 
         GameObject paused = Make("GamePausedCanvas", root, typeof(Canvas));
         Text(paused.transform, "Paused", "PAUSED");
-        Button(paused.transform, "Resume", game.PauseGame_BTN);
         Button(paused.transform, "Home", game.GoHome_BTN);
         Set(game, "GamePausedCanvas", paused);
 
@@ -230,10 +231,11 @@ public class SceneBuilder
         gameOver.gameObject.AddComponent<Canvas>();
         GameObject results = Make("CanvasContainerGameOver", gameOver.transform);
         Set(gameOver, "CanvasContainerGameOver", results);
-        Place(gameOver, results.transform, "GameModeTitle_TMP", "GameModeName_TMP", "BoltsScore_TMP", "BestScore_TMP", "ScoreSummaryContainer", "LevelStarsContainer",
-            "LevelCompletitionPercentageLabel_TMP", "LevelCompletitionLabel_TMP", "ScoreRowContainer", "PlayBtn_GO",
+        Place(gameOver, results.transform, "HeaderBgPanel", "GameModeTitle_TMP", "GameModeName_TMP", "ScoreSummaryContainer", "LevelStarsContainer", "ScoreRowContainer", "PlayBtn_GO",
             "Retry_Button", "PlayNextLevel_Button", "MiniRetry_Button", "RewardedResources_Button");
-        Place(gameOver, ((GameObject)Get(gameOver, "LevelStarsContainer")).transform, "Star_1", "Star_2", "Star_3");
+        // Endless shows the bolts and the best score, a level its stars and completion.
+        Place(gameOver, ((GameObject)Get(gameOver, "ScoreSummaryContainer")).transform, "BoltsScore_TMP", "BestScore_TMP");
+        Place(gameOver, ((GameObject)Get(gameOver, "LevelStarsContainer")).transform, "Star_1", "Star_2", "Star_3", "LevelCompletitionPercentageLabel_TMP", "LevelCompletitionLabel_TMP");
         Set(gameOver, "ScoreRow_GO", ScoreRowPrefab);
         Click(gameOver, "Retry_Button", game.RE_StartGame_BTN);
         Click(gameOver, "MiniRetry_Button", game.RE_StartGame_BTN);
