@@ -17,7 +17,6 @@ namespace DG.Tweening
                 case Ease.OutCubic: return (t - 1f) * (t - 1f) * (t - 1f) + 1f;
                 case Ease.OutQuad: return -t * (t - 2f);
                 case Ease.OutQuart: return 1f - (t - 1f) * (t - 1f) * (t - 1f) * (t - 1f);
-                case Ease.InOutSine: return -0.5f * ((float)Math.Cos(Math.PI * t) - 1f);
                 default: return t;
             }
         }

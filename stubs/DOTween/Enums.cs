@@ -11,14 +11,12 @@ namespace DG.Tweening
         OutCirc,
         OutCubic,
         OutQuad,
-        OutQuart,
-        InOutSine
+        OutQuart
     }
 
     public enum LoopType
     {
         Restart,
-        Yoyo,
         Incremental
     }
 

@@ -77,11 +77,6 @@ namespace DG.Tweening
             }, p => target.localPosition = Snap(start + ShakeAt(offsets, p), snapping));
         }
 
-        public static Tweener DOShakePosition(this Transform target, float duration, float strength, int vibrato = 10, float randomness = 90, bool snapping = false, bool fadeOut = true)
-        {
-            return target.DOShakePosition(duration, new Vector3(strength, strength, strength), vibrato, randomness, snapping, fadeOut);
-        }
-
         // Shakes localScale around the start and ends back on it.
         public static Tweener DOShakeScale(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90)
         {

@@ -89,8 +89,7 @@ namespace DG.Tweening
 
         float Position(float t)
         {
-            bool backwards = loopType == LoopType.Yoyo && completedLoops % 2 == 1;
-            float eased = EaseCurves.Evaluate(ease, backwards ? 1f - t : t);
+            float eased = EaseCurves.Evaluate(ease, t);
             return loopType == LoopType.Incremental ? completedLoops + eased : eased;
         }
     }

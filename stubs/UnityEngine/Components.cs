@@ -102,8 +102,7 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float farClipPlane = 1000f;
-        public float nearClipPlane = 0.3f;
-        public Color backgroundColor = Color.black;
+        public Color backgroundColor = new Color(0, 0, 0, 1);
         public RenderTexture targetTexture;
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
@@ -161,7 +160,6 @@ namespace UnityEngine
 
         public AudioClip clip;
         public float pitch = 1f;
-        public float volume = 1f;
         public bool loop;
         public bool ignoreListenerPause;
         public float time;

@@ -17,8 +17,6 @@ namespace UnityEngine
         public static float deltaTime { get { return frameDelta; } }
         public static float unscaledDeltaTime { get { return frameUnscaledDelta; } }
         public static float time { get { return (float)scaledTime; } }
-        public static float unscaledTime { get { return (float)realTime; } }
-        public static float realtimeSinceStartup { get { return (float)realTime; } }
 
         // The frame's deltas are fixed at its start, so a timeScale change shows from the next frame.
         internal static void Advance(float step)
