@@ -82,7 +82,7 @@ public class InGameMusicManager : MonoBehaviour {
 
     int ChoseClipToPlay () {
             // The integer Random.Range excludes its upper bound.
-            return Random.Range(0, audioClipArray.Length-1);
+            return Random.Range(0, audioClipArray.Length);
 
     }
 

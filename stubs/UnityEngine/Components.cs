@@ -145,7 +145,11 @@ namespace UnityEngine
 
     public static class AudioSettings
     {
-        public static double dspTime { get { return Time.realTime; } }
+        // The audio clock; it stands still while the listener is paused, so scheduled clips keep
+        // their places in the timeline.
+        internal static double clock;
+
+        public static double dspTime { get { return clock; } }
     }
 
     public static class AudioListener
@@ -183,6 +187,10 @@ namespace UnityEngine
         // Moves each playing source on through its clip; a clip that runs out stops.
         internal static void Tick(float step)
         {
+            if (!AudioListener.pause)
+            {
+                AudioSettings.clock += step;
+            }
             all.RemoveAll(s => s.isDestroyed);
             foreach (AudioSource s in all)
             {

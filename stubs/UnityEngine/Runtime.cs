@@ -34,6 +34,7 @@ namespace UnityEngine
             frameDelta = 0;
             frameUnscaledDelta = 0;
             timeScale = 1f;
+            AudioSettings.clock = 0;
         }
     }
 
