@@ -49,11 +49,6 @@ namespace UnityEngine
 
         public override int GetHashCode() { return base.GetHashCode(); }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Instantiate(original, null);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Engine.Clone(original, parent, false, Vector3.zero, Quaternion.identity);
@@ -204,11 +199,7 @@ namespace UnityEngine
 
         public Transform transform { get { return owner.transform; } }
 
-        public string tag { get { return owner.tag; } }
-
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-
-        public bool CompareTag(string other) { return owner.CompareTag(other); }
     }
 
     public class Behaviour : Component
@@ -243,7 +234,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waiting;
         internal double resumeAt;
         internal bool finished;
