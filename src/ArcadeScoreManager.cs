@@ -64,11 +64,12 @@ public class ArcadeScoreManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The kept score, or null when there is none.
+    /// The kept score, or null when there is none. Endless scores have no level, so the level is
+    /// left out of the key for Endless.
     /// </summary>
     public ActualScore GetHighScore(string group, GameMode mode, int level)
     {
-        ArcadeScoreEntry entry = FindEntry(GetScoreKey(group, mode, level));
+        ArcadeScoreEntry entry = FindEntry(GetScoreKey(group, mode, mode == GameMode.Endless ? -1 : level));
         if (entry == null)
         {
             return null;

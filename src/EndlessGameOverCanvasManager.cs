@@ -99,7 +99,7 @@ public class EndlessGameOverCanvasManager : MonoBehaviour
         StarsToGive = 0;
         MaxCombo = MaxComboInSession;
         GameModeTitle_TMP.text = GameModeTitle;
-        ActualScore previousHighScore = ArcadeScoreManager.current.GetHighScore(GameModeStringID, CurrentGameMode, -1);
+        ActualScore previousHighScore = ArcadeScoreManager.current.GetHighScore(GameModeStringID, CurrentGameMode, currentLevel);
         BestScore_TMP.gameObject.SetActive(false);
 
         ActualScore currentScore = new ActualScore();

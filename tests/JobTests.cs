@@ -427,6 +427,15 @@ public class JobTests : IDisposable
         Assert.Contains("Level_1: button #33CC4C" + nl + "  LevelNumberLabel_TMP: \"1\"" + nl + "  StarsContainerImage: Stars_3", main);
         Assert.Contains("Level_2: button #33E5FF", main);
         Assert.Contains("Level_3: button #666666", main);
+
+        // Played again and finished faster: the level's own record is read, so the time is a best.
+        double firstSeconds = ArcadeScoreManager.current.GetHighScore("CLASSIC", GameMode.Normal, 0).levelTime.TotalSeconds;
+        console.Run("press Level_1");
+        Assert.True(Pilot.Fly(console, 60, Aim.Gates, () => GameSceneController.current.hasReachedTheEndPrefab));
+        console.Run("release");
+        console.Run("wait 1");
+        Assert.True(Game.Seconds < firstSeconds);
+        Assert.Matches("Label_TMP: \"Time\"" + nl + "Value_TMP: \"[0-9:]+\"" + nl + "Best: \"BEST\"", console.Show());
     }
 
     [Fact]
