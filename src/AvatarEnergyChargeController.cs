@@ -82,7 +82,7 @@ public class AvatarEnergyChargeController : MonoBehaviour
                 GameCameraManager.current.StartVibrato(0.25f);
             }
         }
-        else if (CurrentCharge > MinCharge && CurrentCharge < MaxCharge)
+        else if (CurrentCharge >= MinCharge && CurrentCharge < MaxCharge)
         {
             MaxChargeHasBeenNotified = false;
             EnergyCharge_A.gameObject.SetActive(true);

@@ -39,9 +39,11 @@ public class CylinderSectionPrefabManager : MonoBehaviour
       if (pause) {
         SectionRotationTween.Pause ();
         SectionDestroyTween.Pause ();
+        OtherItemDestroyTween.Pause ();
       }else{
         SectionRotationTween.Play ();
         SectionDestroyTween.Play ();
+        OtherItemDestroyTween.Play ();
       }
     }
 

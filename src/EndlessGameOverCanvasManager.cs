@@ -25,6 +25,7 @@ public class EndlessGameOverCanvasManager : MonoBehaviour
     [SerializeField] AudioSource BoltSound;
     Tween ScoreBoltTween;
     Tween PlayBtn_Tween;
+    Coroutine AddingBoltsCoroutine;
     //**//SCORE
     GameMode CurrentGameMode;
     int LevelReached;
@@ -371,7 +372,7 @@ public class EndlessGameOverCanvasManager : MonoBehaviour
             case GameMode.Endless:
                 {
                     SetCanvasValues();
-                    StartCoroutine(AddingBolts());
+                    AddingBoltsCoroutine = StartCoroutine(AddingBolts());
                     AnimatePlayBtn();
                     break;
                 }
@@ -393,7 +394,10 @@ public class EndlessGameOverCanvasManager : MonoBehaviour
     }
     public void HideCanvas()
     {
-        StopCoroutine(AddingBolts());
+        if (AddingBoltsCoroutine != null)
+        {
+            StopCoroutine(AddingBoltsCoroutine);
+        }
         CanvasContainerGameOver.SetActive(false);
         mHyperChallengeCompletedCanvasManager.CloseCanvas();
     }

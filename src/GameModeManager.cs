@@ -278,9 +278,9 @@ public class GameModeManager : MonoBehaviour
         switch (mCurrentGameMode)
         {
             case GameMode.Endless:
-                // Only flags taken move endless forward; flags shown only matter when generation
-                // is based on flags drawn.
-                if (FlagsTakenForCurentGenerativeSetting >= CurrentGenerativeSetting.FlagsForNextSettings)
+                // Flags taken move endless forward unless generation is based on flags drawn;
+                // then only flags shown do.
+                if (!GenerativeSettingsList.isLevelGenerationBasedOnFlagsDrawn && FlagsTakenForCurentGenerativeSetting >= CurrentGenerativeSetting.FlagsForNextSettings)
                 {
                     ShouldGoToNextSession();
                 }
@@ -309,6 +309,7 @@ public class GameModeManager : MonoBehaviour
         switch (mCurrentGameMode)
         {
             case GameMode.Endless:
+            case GameMode.Normal:
                 if(GenerativeSettingsList.isLevelGenerationBasedOnFlagsDrawn)
                 {
                     if (FlagsShowed >= CurrentGenerativeSetting.FlagsForNextSettings)

@@ -578,6 +578,7 @@ public class GameSceneController : MonoBehaviour
 
         // CAM SHAKE
         CameraShakeTween.Kill();
+        mMainCamera.transform.localPosition = CameraDefaultLocalPosition;
         CameraShakeTween = mMainCamera.DOShakePosition(0.65f, new Vector3(0.027f, 0.015f, -0.13f), 15, 90, true);
         UpdateLevelCompletitionSlider();
         GameModeManager.current.NewFlagTakenInThisSession();
@@ -608,6 +609,7 @@ public class GameSceneController : MonoBehaviour
 
         // CAM SHAKE
         CameraShakeTween.Kill();
+        mMainCamera.transform.localPosition = CameraDefaultLocalPosition;
         CameraShakeTween = mMainCamera.DOShakePosition(0.35f, new Vector3(0.075f, 0.015f, -0.13f), 13, 90, true);
 
         InGameCommentaryActionSystem.current.NotifyFlagMissed();
@@ -693,6 +695,7 @@ public class GameSceneController : MonoBehaviour
 
         // CAM SHAKE
         CameraShakeTween.Kill();
+        mMainCamera.transform.localPosition = CameraDefaultLocalPosition;
         CameraShakeTween = mMainCamera.DOShakePosition(0.3f, 0.033f, 3, 90, true);
 
         // Plays even while the audio listener is paused.

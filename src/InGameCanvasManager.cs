@@ -99,6 +99,9 @@ public class InGameCanvasManager : MonoBehaviour
         TotalBolts = 0;
         flagsMissed = 0;
         BoltScore_TMP.text = TotalBolts.ToString();
+        // Bolts still queued from the last run are dropped with the count that adds them.
+        BoltsToAdd = 0;
+        StopAllCoroutines();
         isAddingBolts = false;
         InitEnergySlider();
     }
@@ -271,6 +274,7 @@ public class InGameCanvasManager : MonoBehaviour
 
     public void UpdateEnergySlider(int Step)
     {
+        EnergySliderTween.Kill();
         EnergyCharge += Step;
         // Charge is clamped to 0..MaxEnergySliderValue (0..50); the colour switches to ready at
         // MinEnergyCharge (7).
@@ -328,21 +332,21 @@ public class InGameCanvasManager : MonoBehaviour
             EnergySliderTween = DOTween.To(() => EnergySliderImage.fillAmount,
                          x => EnergySliderImage.fillAmount = x,
                          0, ReleaseEnergyImpulseDuration);
-            // Charge is zeroed at once while the image is still tweening down, so a new
-            // UpdateEnergySlider during the drain sets fillAmount while the tween keeps writing
-            // it.
+            // Charge is zeroed at once while the image is still tweening down; a new
+            // UpdateEnergySlider during the drain kills the tween and sets fillAmount.
             EnergyCharge = 0;
             AvatarEnergyChargeController.current.ReleaseCharge();
         }
     }
 
     /// <summary>
-    /// A factor of 2 halves the charge (e.g. 30 to 15); the colour is not refreshed here, so it can
-    /// stay ready below the minimum until the next UpdateEnergySlider.
+    /// A factor of 2 halves the charge (e.g. 30 to 15); below the minimum the colour goes back to
+    /// charging.
     /// </summary>
     public void ReduceEnergySliderByFactor(float factor)
     {
         EnergyCharge = EnergyCharge / factor;
+        EnergySliderImage.color = EnergyCharge < MinEnergyCharge ? EnergySliderChargingColor : EnergySliderReadyColor;
         EnergySliderImage.fillAmount = EnergyCharge / MaxEnergySliderValue;
 
         AvatarEnergyChargeController.current.UpdateCharge((int)EnergyCharge);

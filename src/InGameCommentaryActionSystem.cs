@@ -169,9 +169,10 @@ public class InGameCommentaryActionSystem : MonoBehaviour {
 		MoraleText_TMP.enabled = true;
 		GeneralHazardText_TMP.enabled = false;
 
-		// This starts its own small punch tween, which the stronger punch on the next line
-		// replaces in ComboText_Tween.
+		// This starts its own small punch tween, which is killed here and replaced by the stronger
+		// punch below.
 		UpdateComboText();
+		ComboText_Tween.Kill();
         ComboText_TMP.gameObject.transform.localScale = ScaleOne;
 		ComboText_Tween = ComboTextContainer.gameObject.transform.DOPunchScale(new Vector3(0.25f,0.25f,0.25f), 0.45f,3, 1).OnComplete(ComboShowCompleted);
 		

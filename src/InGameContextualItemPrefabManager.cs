@@ -35,9 +35,12 @@ public class InGameContextualItemPrefabManager : MonoBehaviour
 			break;
 			case InGameContextualItemType.PwrUP:
 			case InGameContextualItemType.PwrUp_2x:
-			case InGameContextualItemType.PwrUp_3x:
 			gameObject.transform.parent = mInGameContextualInfoManager.LevelContainer;
 			itemText.color = PUP2xTextColor;
+			break;
+			case InGameContextualItemType.PwrUp_3x:
+			gameObject.transform.parent = mInGameContextualInfoManager.LevelContainer;
+			itemText.color = PUP3xTextColor;
 			break;
 			case InGameContextualItemType.PwrUp_CollectAllVolume:
 			gameObject.transform.parent = mInGameContextualInfoManager.LevelContainer;

@@ -33,6 +33,7 @@ public class InGameTipsSystemManager : MonoBehaviour
     internalTipObject TipToShow;
     System.TimeSpan ElapsedTime;
     bool RunCheckCycle;
+    Coroutine CheckForTipCoroutine;
 
     void Awake()
     {
@@ -68,7 +69,10 @@ public class InGameTipsSystemManager : MonoBehaviour
         TipIndexToShow = -1;
         ElapsedTime = new System.TimeSpan();
         RunCheckCycle = false;
-        StopCoroutine(CheckForTipCycle());
+        if (CheckForTipCoroutine != null)
+        {
+            StopCoroutine(CheckForTipCoroutine);
+        }
     }
 
     /// <summary>
@@ -105,7 +109,7 @@ public class InGameTipsSystemManager : MonoBehaviour
             ResetTipsSystem();
         }else{
             TipToShow = ListOfTips[TipIndexToShow];
-            StartCoroutine(CheckForTipCycle());
+            CheckForTipCoroutine = StartCoroutine(CheckForTipCycle());
         }
     }
 

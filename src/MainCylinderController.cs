@@ -100,6 +100,7 @@ public class MainCylinderController : MonoBehaviour
       if (penaltySpeed > 0) {
         ReducePenaltySpeed ();
       }
+      UpdateTurbo ();
     }
   }
 
@@ -136,7 +137,7 @@ public class MainCylinderController : MonoBehaviour
     // The stack starts one section below its origin.
     CylinderPosition = new Vector3 (0f, -SectionHeight, 0);
     SectionsContainer.transform.localPosition = CylinderPosition;
-    SectionsRotation.transform.localEulerAngles = new Vector3(SectionsRotation.transform.localRotation.x, 14.78f, SectionsRotation.transform.localRotation.z);
+    SectionsRotation.transform.localEulerAngles = new Vector3(SectionsRotation.transform.localEulerAngles.x, 14.78f, SectionsRotation.transform.localEulerAngles.z);
 
     TouchPanelManager.current.ResetControls ();
     SectionsNumber = 0;
@@ -280,15 +281,15 @@ public class MainCylinderController : MonoBehaviour
   }
 
   /// <summary>
-  /// Snapped rotation tweens over 0.07 s; unsnapped rotation is set at once. Both keep the x and z
-  /// values passed in.
+  /// Snapped rotation tweens over 0.07 s; unsnapped rotation is set at once. Both keep the current x
+  /// and z tilt.
   /// </summary>
   public void SetRotation(float newRotationY, bool Snapped = false){
     if (!Snapped) {
-      SectionsRotation.transform.localEulerAngles = new Vector3 (SectionsRotation.transform.localRotation.x, newRotationY, SectionsRotation.transform.localRotation.z);
+      SectionsRotation.transform.localEulerAngles = new Vector3 (SectionsRotation.transform.localEulerAngles.x, newRotationY, SectionsRotation.transform.localEulerAngles.z);
     } else {
       AngleToSnapTo = newRotationY;
-      SnapTween = SectionsRotation.transform.DOLocalRotate(new Vector3 (SectionsRotation.transform.localRotation.x, AngleToSnapTo, SectionsRotation.transform.localRotation.z), 0.07f, RotateMode.Fast).SetEase(Ease.Linear);
+      SnapTween = SectionsRotation.transform.DOLocalRotate(new Vector3 (SectionsRotation.transform.localEulerAngles.x, AngleToSnapTo, SectionsRotation.transform.localEulerAngles.z), 0.07f, RotateMode.Fast).SetEase(Ease.Linear);
       lastAngleToSnapTo = newRotationY;
     }
   }
@@ -364,8 +365,11 @@ public class MainCylinderController : MonoBehaviour
 
   void NormalizeTurbo(){
     if (TurboSpeedToAdd > 0){
-      // The bonus can end slightly below zero, since it is not clamped at zero.
+      // Clamped at zero, so the bonus never ends below zero.
       TurboSpeedToAdd -= TurboDecrementSpeed * Time.deltaTime;
+      if (TurboSpeedToAdd < 0) {
+        TurboSpeedToAdd = 0;
+      }
     }
   }
 
@@ -390,9 +394,11 @@ public class MainCylinderController : MonoBehaviour
   }
 
   void ReducePenaltySpeed (){
-    // The value is not clamped at zero; the last step can leave a small negative value that adds
-    // speed.
+    // Clamped at zero, so the last step leaves no negative value that adds speed.
     penaltySpeed -= penaltySpeedReductionStep * Time.deltaTime;
+    if (penaltySpeed < 0) {
+      penaltySpeed = 0;
+    }
   }
 
   public void ReleaseFlagsSpeed (){

@@ -31,4 +31,10 @@ public class MainGameTextureManager : MonoBehaviour
     }
 
     #endregion Texture Init
+
+    // The texture made in InitMe is released with the scene.
+    private void OnDestroy()
+    {
+        mainGameTexture.Release();
+    }
 }

@@ -190,8 +190,9 @@ public class ReviveCanvasManager : MonoBehaviour
 
     private void PlayRewardedAds()
     {
-        // Subscribed per click and removed only in ReviveWithADNow; if the finish event never
-        // fires, the handler stays attached and a later click subscribes it a second time.
+        // Subscribed per click and removed in ReviveWithADNow; removed first here too, so a later
+        // click after an ad that never finished does not subscribe it a second time.
+        AdvertisingManager.NotifyRewardedVideoFinish -= ReviveWithADNow;
         AdvertisingManager.NotifyRewardedVideoFinish += ReviveWithADNow;
         ReviveWithAds_Button_Disabler.EnableMe(false);
         StartCoroutine(RewardedAReviveWithADS_BTN_Actions());
@@ -205,6 +206,8 @@ public class ReviveCanvasManager : MonoBehaviour
         if (AdvertisingManager.current.RequestRewardedVideoAD() == true)
         {
             Debug.Log("RewardedAdsChest_BTN_Actions: Video REWARDED ADS Available!! Playing");
+            // The countdown stops while the ad plays, so it cannot decline meanwhile.
+            StopCountDown();
         }
         else
         {
@@ -231,6 +234,8 @@ public class ReviveCanvasManager : MonoBehaviour
         else
         {
             Invoke("ActivateButton", 15f);
+            // No reward: the countdown stopped for the ad starts again.
+            StartCountDown();
             Debug.Log("RewardedAdsChest_BTN_Actions: Video probably skipped or Generig ERROR NO REWARD!!!");
         }
 

@@ -170,6 +170,7 @@ public class TouchPanelManager : MonoBehaviour
                     OnTouchMove(direction);
                     break;
                 case TouchPhase.Ended:
+                case TouchPhase.Canceled:
                     message = "Ending ";
                     OnTouchUP();
                     break;

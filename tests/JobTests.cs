@@ -103,6 +103,12 @@ public class JobTests : IDisposable
         console.Run("drag -216 0");
         AssertTurned(start + 108f * 380f / 1080f - 216f * 380f / 1080f);
 
+        // A finger held fills the turbo (0.3 a second); lifting it adds the turbo to the speed
+        Pilot.Fly(console, 3, Aim.Gates);
+        console.Run("release");
+        console.Run("wait 0.1");
+        Assert.InRange(Game.Get<float>(MainCylinderController.current, "TurboSpeedToAdd"), 0.5f, 0.7f);
+
         // HARDCORE: snapped and inverted, one 22.5° step a touch whatever its length, yaw instead of tilt
         console = Game.Start();
         console.Run("press NextGameMode");
@@ -342,7 +348,8 @@ public class JobTests : IDisposable
         string ready = console.Show();
         Assert.DoesNotContain("[ReviveCanvas]", ready);
         Assert.Contains("SlideToPlay: \"SLIDE TO PLAY\"", ready);
-        Assert.Equal(wallUp + 2f, Pilot.Ahead(console)[0].Up, 1);
+        // Items that were behind come back up too: the wall is the first one above where it was.
+        Assert.Equal(wallUp + 2f, Pilot.Ahead(console).Find(item => !item.IsGate && item.Up > wallUp + 1.5f).Up, 1);
 
         console.Run("drag 0 0");
         console.Run("wait 0.5");
@@ -471,6 +478,8 @@ public class JobTests : IDisposable
     {
         GameConsole console = Game.Start();
         console.Run("press Level_1");
+        // Restarted on the ready screen, as after a lost run: only one tip check may go on.
+        GameSceneController.current.RE_StartGame_BTN();
 
         Assert.True(Pilot.Fly(console, 10, Aim.Gates, Pilot.TipShown));
         console.Run("release");
@@ -482,7 +491,10 @@ public class JobTests : IDisposable
         console.Run("wait 0.2");
         Assert.Equal(look, console.Look());
         Assert.Equal("CloseTipBTN is disabled", console.Run("press CloseTipBTN"));
-        console.Run("wait 0.3");
+        StringWriter log = new StringWriter();
+        EngineHost.LogWriter = log;
+        console.Run("wait 1");
+        Assert.DoesNotContain("CheckForTipCycle", log.ToString());
         Assert.Equal("", console.Run("press CloseTipBTN"));
         Assert.False(Pilot.TipShown());
         console.Run("wait 0.2");

@@ -92,6 +92,20 @@ public class RuleTests : IDisposable
         }
         Assert.Equal(3, GameSceneController.current.GetEnergyDischargeInSession());
 
+        // Charged again while a release drains the meter: the meter shows the new charge
+        hud.UpdateEnergySlider(10);
+        hud.ReleaseEnergy();
+        hud.UpdateEnergySlider(5);
+        console.Run("wait 0.5");
+        Assert.Equal(0.1f, energy.fillAmount);
+        hud.UpdateEnergySlider(-50);
+
+        // A charge at the minimum is not the maximum, even with the minimum above a third of it
+        int maxCharges = GameSceneController.current.GetMaxChargesInSession();
+        AvatarEnergyChargeController.current.InitMe(21, 7);
+        AvatarEnergyChargeController.current.UpdateCharge(7);
+        Assert.Equal(maxCharges, GameSceneController.current.GetMaxChargesInSession());
+
         // A hit halves the charge
         while (GameSceneController.current.isInvulnerableToCollision)
         {
@@ -158,6 +172,20 @@ public class RuleTests : IDisposable
         steps.AddRange(new int[] { 2, 2, 2, 2, 2, 2, 2, 2, 1, 1, 1, 1 });
         Assert.Equal(steps.ToArray(), Steps(250, label));
         Assert.Equal("265", label.text);
+
+        // A retry drops what is still counted, on the screen of the run and on the results
+        EndlessGameOverCanvasManager results = Game.Get<EndlessGameOverCanvasManager>(GameSceneController.current, "mEndlessGameOverCanvasManager");
+        TMPro.TextMeshProUGUI resultsLabel = Game.Get<TMPro.TextMeshProUGUI>(results, "BoltsScore_TMP");
+        results.ShowCanvas("CLASSIC", "CLASSIC", 250, 0, 1);
+        Game.Hud.AddBolt(250, false);
+        console.Run("wait 0.3");
+        console.Run("press Retry_Button");
+        string counted = resultsLabel.text;
+        Assert.Equal(0, Game.Hud.GetTotalBolts());
+        console.Run("drag 0 0");
+        console.Run("wait 1");
+        Assert.Equal(counted, resultsLabel.text);
+        Assert.Equal("0", label.text);
     }
 
     // Adds bolts at once and tells the steps by which the counter goes up, frame by frame.
@@ -337,6 +365,46 @@ public class RuleTests : IDisposable
         Assert.Equal("level3", GameModeManager.current.GenerativeSettingsList.name);
         console.Run("drag 0 0");
         Assert.Contains("SectorLabel_TMP: \"LEVEL: 3\"", console.Show());
+    }
+
+    [Fact]
+    public void AnAdFinishedAfterTwoTriesRevivesOnce()
+    {
+        GameConsole console = Game.Start();
+        AdvertisingManager.NotifyRewardedVideoFinish = null;
+        console.Run("press PlayEndless");
+        Pilot.Fly(console, 10, Aim.Gates, () => Game.Seconds > 5.3);
+        MainCylinderController.current.CollidedOnWall();
+        console.Run("wait 1.5");
+        console.Run("press ReviveWithAds_Button");
+        console.Run("wait 5");
+        console.Run("press ReviveWithAds_Button");
+        AdvertisingManager.NotifyRewardedVideoFinish(true);
+        console.Run("wait 2");
+        Assert.Contains("SlideToPlay: \"SLIDE TO PLAY\"", console.Show());
+        Assert.Equal(2, Game.Get<int>(GameSceneController.current, "ReviveLives"));
+    }
+
+    [Fact]
+    public void SettingsCountingDrawnFlagsMoveOnFlagsShownOnly()
+    {
+        foreach (string play in new string[] { "press PlayEndless", "press Level_1" })
+        {
+            Game.Start().Run(play);
+            GameModeManager modes = GameModeManager.current;
+            modes.GenerativeSettingsList.isLevelGenerationBasedOnFlagsDrawn = true;
+            GenerativeModelSettings_SO first = modes.CurrentGenerativeSetting;
+            for (int flag = 0; flag < first.FlagsForNextSettings; flag++)
+            {
+                modes.NewFlagTakenInThisSession();
+            }
+            Assert.Same(first, modes.CurrentGenerativeSetting);
+            for (int flag = 0; flag < first.FlagsForNextSettings; flag++)
+            {
+                modes.GenModeFlagShowed();
+            }
+            Assert.NotSame(first, modes.CurrentGenerativeSetting);
+        }
     }
 
     [Fact]
