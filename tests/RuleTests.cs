@@ -371,6 +371,7 @@ public class RuleTests : IDisposable
     public void AnAdFinishedAfterTwoTriesRevivesOnce()
     {
         GameConsole console = Game.Start();
+        // The ad finish is raised here: no handler left from an earlier test's page may get it.
         AdvertisingManager.NotifyRewardedVideoFinish = null;
         console.Run("press PlayEndless");
         Pilot.Fly(console, 10, Aim.Gates, () => Game.Seconds > 5.3);
