@@ -471,7 +471,7 @@ public class EndlessGameOverCanvasManager : MonoBehaviour
     IEnumerator AddingBolts()
     {
         float timeToWait = 0.1f;
-        int starsToAddStep = 1;
+        int boltsToAddStep = 1;
         // The counter ticks from 0 to TotalBolts with a step that grows with what is left. No step
         // exceeds the remaining amount, so the final text always equals TotalBolts. For example,
         // 250 goes 100, then 10s down to 20, then 2s down to 4, then 1s.
@@ -484,22 +484,22 @@ public class EndlessGameOverCanvasManager : MonoBehaviour
         {
             if (BoltsToAdd >= 5 && BoltsToAdd <= 20)
             {
-                starsToAddStep = 2;
+                boltsToAddStep = 2;
                 timeToWait = 0.05f;
             }
             else if (BoltsToAdd < 5)
             {
-                starsToAddStep = 1;
+                boltsToAddStep = 1;
                 timeToWait = 0.07f;
             }
             else if (BoltsToAdd > 200)
             {
-                starsToAddStep = 100;
+                boltsToAddStep = 100;
                 timeToWait = 0.001f;
             }
             else
             {
-                starsToAddStep = 10;
+                boltsToAddStep = 10;
                 timeToWait = 0.025f;
             }
 
@@ -510,8 +510,8 @@ public class EndlessGameOverCanvasManager : MonoBehaviour
             ScoreBoltTween = BoltsScore_TMP.gameObject.transform.DOPunchScale(new Vector3(0.2f, 0.2f, 0.2f), 0.46f, 3)
                 .SetEase(Ease.OutBounce);
 
-            BoltsToFill += starsToAddStep;
-            BoltsToAdd -= starsToAddStep;
+            BoltsToFill += boltsToAddStep;
+            BoltsToAdd -= boltsToAddStep;
 
             BoltsScore_TMP.text = BoltsToFill.ToString();
 

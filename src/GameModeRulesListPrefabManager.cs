@@ -23,7 +23,7 @@ public class GameModeRulesListPrefabManager : MonoBehaviour
     [SerializeField]
     private bool AutoSetSelectedGameModeRules = false;
 
-    GameModeContainer_SO GameMode;
+    GameModeContainer_SO GameMode_SO;
 
     // - Called when we reopen the Page - Check that you don't have problems with re-fetcthing the GameMode
     private void OnEnable()
@@ -82,7 +82,7 @@ public class GameModeRulesListPrefabManager : MonoBehaviour
     // gets data from ScriptableObject
     private void SetGameMode(int index)
     {
-        this.GameMode = GameModesDataListManager.current.GetGameModeSO(index);
+        this.GameMode_SO = GameModesDataListManager.current.GetGameModeSO(index);
     }
 
     // Tells the Image Components to draw Image - Width based Layout component!
@@ -91,9 +91,9 @@ public class GameModeRulesListPrefabManager : MonoBehaviour
     private void DrawRules()
     {
         // Entries past index 2 have no image and are skipped by SetRuleIcon.
-        for (int i = 0; i < GameMode.RulesSpriteList.Count; i++)
+        for (int i = 0; i < GameMode_SO.RulesSpriteList.Count; i++)
         {
-            SetRuleIcon(i, GameMode.RulesSpriteList[i], GameMode.RulesEnabledList[i]);
+            SetRuleIcon(i, GameMode_SO.RulesSpriteList[i], GameMode_SO.RulesEnabledList[i]);
         }
     }
 

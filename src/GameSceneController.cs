@@ -872,7 +872,7 @@ public class GameSceneController : MonoBehaviour
         mInGameCanvasManager.ReleaseEnergy();
     }
 
-    public void UndateEnergyDischarges()
+    public void UpdateEnergyDischarges()
     {
         EnergyDischargesInSession++;
     }

@@ -21,7 +21,7 @@ public class InGameCanvasManager : MonoBehaviour
     
     [SerializeField] private Image LevelCompletitionSlider_IMAGE;
     [SerializeField] private Button PauseButton;
-    Tween SliderImageTween;
+    Tween PauseButtonTween;
     
     [SerializeField] private TextMeshProUGUI SectorLabel_TMP;
     [SerializeField] private GameObject SliderContainerGO;
@@ -153,7 +153,7 @@ public class InGameCanvasManager : MonoBehaviour
     {
         float timeToWait = 0.1f;
         isAddingBolts = true;
-        int starsToAddStep = 1;
+        int boltsToAddStep = 1;
         while (BoltsToAdd > 0)
         {
             // Step size grows with the backlog so large rewards finish quickly: 3 left counts 1
@@ -161,22 +161,22 @@ public class InGameCanvasManager : MonoBehaviour
             // 0.001 s.
             if (BoltsToAdd >= 5 && BoltsToAdd <= 20)
             {
-                starsToAddStep = 2;
+                boltsToAddStep = 2;
                 timeToWait = 0.04f;
             }
             else if (BoltsToAdd < 5)
             {
-                starsToAddStep = 1;
+                boltsToAddStep = 1;
                 timeToWait = 0.05f;
             }
             else if (BoltsToAdd > 200)
             {
-                starsToAddStep = 100;
+                boltsToAddStep = 100;
                 timeToWait = 0.001f;
             }
             else
             {
-                starsToAddStep = 10;
+                boltsToAddStep = 10;
                 timeToWait = 0.035f;
             }
 
@@ -188,8 +188,8 @@ public class InGameCanvasManager : MonoBehaviour
 
             // A step can exceed what is left (e.g. 3 queued with step 2), so TotalBolts can
             // overshoot and BoltsToAdd can go below zero, which ends the loop.
-            TotalBolts += starsToAddStep;
-            BoltsToAdd -= starsToAddStep;
+            TotalBolts += boltsToAddStep;
+            BoltsToAdd -= boltsToAddStep;
 
             BoltScore_TMP.text = TotalBolts.ToString();
 
@@ -251,9 +251,9 @@ public class InGameCanvasManager : MonoBehaviour
         SliderContainerGO.transform.localScale = new Vector3(1, 1, 1);
         SliderTween = SliderContainerGO.transform.DOPunchScale(new Vector3(0.15f, 0.15f, 0.15f), 0.3f, 7);
 
-        SliderImageTween.Kill();
+        PauseButtonTween.Kill();
         PauseButton.gameObject.transform.localScale = new Vector3(1, 1, 1);
-        SliderImageTween = PauseButton.gameObject.transform.DOPunchScale(new Vector3(0.15f, 0.15f, 0.15f), 0.3f, 7);
+        PauseButtonTween = PauseButton.gameObject.transform.DOPunchScale(new Vector3(0.15f, 0.15f, 0.15f), 0.3f, 7);
     }
 
     public void UpdateLevelCompletitionSlider(int Steps)
@@ -327,7 +327,7 @@ public class InGameCanvasManager : MonoBehaviour
         }
         else
         {
-            GameSceneController.current.UndateEnergyDischarges();
+            GameSceneController.current.UpdateEnergyDischarges();
             ReleaseEnergyImpulseDuration = EnergyDischargeManager.current.Play((int)EnergyCharge / 5);
             EnergySliderTween = DOTween.To(() => EnergySliderImage.fillAmount,
                          x => EnergySliderImage.fillAmount = x,

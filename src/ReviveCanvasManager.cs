@@ -195,12 +195,12 @@ public class ReviveCanvasManager : MonoBehaviour
         AdvertisingManager.NotifyRewardedVideoFinish -= ReviveWithADNow;
         AdvertisingManager.NotifyRewardedVideoFinish += ReviveWithADNow;
         ReviveWithAds_Button_Disabler.EnableMe(false);
-        StartCoroutine(RewardedAReviveWithADS_BTN_Actions());
+        StartCoroutine(ReviveWithRewardedAds_BTN_Actions());
 
         InternalAnalyticsManager.current.AskForRewardedADSGiftChest();
     }
 
-    IEnumerator RewardedAReviveWithADS_BTN_Actions()
+    IEnumerator ReviveWithRewardedAds_BTN_Actions()
     {
         //ask for video
         if (AdvertisingManager.current.RequestRewardedVideoAD() == true)
