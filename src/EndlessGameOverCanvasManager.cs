@@ -210,7 +210,7 @@ public class EndlessGameOverCanvasManager : MonoBehaviour
             else
             {
                 // Share of gates taken as a percentage: 7 taken of 10 total gives 70.
-                LevelCompletitionPercentage = ((float)TakenGatesInLevel / (float)TotalLevelGates) * 100;
+                LevelCompletitionPercentage = ((float)TakenGatesInLevel / TotalLevelGates) * 100;
             }
 
             // All stars are reset to off here, because the animation only turns stars on and a
@@ -236,11 +236,11 @@ public class EndlessGameOverCanvasManager : MonoBehaviour
             {
                 StarsToGive = 0;
             }
-            else if (((float)TakenGatesInLevel / (float)TotalLevelGates) * 100 >= 100)
+            else if (((float)TakenGatesInLevel / TotalLevelGates) * 100 >= 100)
             {
                 StarsToGive = 3;
             }
-            else if (((float)TakenGatesInLevel / (float)TotalLevelGates) * 100 < 70)
+            else if (((float)TakenGatesInLevel / TotalLevelGates) * 100 < 70)
             {
                 StarsToGive = 1;
             }

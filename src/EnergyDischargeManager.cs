@@ -91,12 +91,12 @@ public class EnergyDischargeManager : MonoBehaviour {
         Debug.Log("ImpulseStrenght:" + ImpulseStrenght.ToString());
 
         // Strength 4 gives 0.1 + 4 * 0.07 = 0.38 s; this is also the value returned to the caller.
-        impulseDuration = 0.1f + (float)ImpulseStrenght * 0.07f;
+        impulseDuration = 0.1f + ImpulseStrenght * 0.07f;
 
-        DischargeSize = 2f + (float)ImpulseStrenght * 0.75f;
+        DischargeSize = 2f + ImpulseStrenght * 0.75f;
         // The test uses strength * 3 but the result uses strength * 2.5, so strength 4 (12 < 14)
         // gives 10, while strength 5 (15) is capped at 14.
-        ImpulseSpeedBoost = ((float)ImpulseStrenght * 3) < 14f ? ((float)ImpulseStrenght * 2.5f) : 14f;
+        ImpulseSpeedBoost = (ImpulseStrenght * 3) < 14f ? (ImpulseStrenght * 2.5f) : 14f;
 
         Debug.Log("ImpulseSpeedBoost:" + ImpulseSpeedBoost.ToString());
 
@@ -125,7 +125,7 @@ public class EnergyDischargeManager : MonoBehaviour {
         ColliderObject.transform.localScale = ColliderObjectStartScale;
         // Killing the old tween first stops its OnComplete from firing mid-way; the scale is reset
         // so repeated discharges always grow from the start size.
-        ColliderObjectTween = ColliderObject.transform.DOScaleZ(DischargeSize, impulseDuration * 1).SetEase(Ease.OutCubic).OnComplete(TurnOffEnergy);
+        ColliderObjectTween = ColliderObject.transform.DOScaleZ(DischargeSize, impulseDuration).SetEase(Ease.OutCubic).OnComplete(TurnOffEnergy);
 
         // play the energy discharge sound
         newPitch = 1.4f - ((float)ImpulseStrenght / 10);

@@ -270,7 +270,7 @@ public class GameSceneController : MonoBehaviour
 
         isGamePaused = true;
         FireGamePausedEvent(isGamePaused);
-        MainCylinderController.current.PauseGame(); ;
+        MainCylinderController.current.PauseGame();
         InGameMusicManager.current.PauseMusic();
         HelixColorManager.current.PauseCycle();
         BackGroundWorldManager.current.PauseAnimations();

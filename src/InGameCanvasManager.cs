@@ -242,7 +242,7 @@ public class InGameCanvasManager : MonoBehaviour
         LevelCompletitionSlider.value = StartValue;
         // MaxSliderImageValue is set only in the two switch cases; for any other mode it keeps the
         // previous value, and if it is zero the fill becomes NaN or infinity.
-        LevelCompletitionSlider_IMAGE.fillAmount = (float)StartValue / MaxSliderImageValue;
+        LevelCompletitionSlider_IMAGE.fillAmount = StartValue / MaxSliderImageValue;
         // Labels are shown one-based while levels are passed zero-based.
         CurrentLevelSlider_TMP.text = (actualLevel + 1).ToString();
         NextLevelSlider_TMP.text = (nextLevel + 1).ToString();

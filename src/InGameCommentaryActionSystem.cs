@@ -70,7 +70,7 @@ public class InGameCommentaryActionSystem : MonoBehaviour {
 
 		// Maps morale 0..MaxMorale onto label indices; with 15 labels and MaxMorale 150 this is
 		// 0.1, so every 10 morale points moves one label up.
-		MoraleFactor = (float)GenEncouragement_labels.Length / (float)MaxMorale;
+		MoraleFactor = (float)GenEncouragement_labels.Length / MaxMorale;
 	}
 
 	void Start()
@@ -333,7 +333,7 @@ public class InGameCommentaryActionSystem : MonoBehaviour {
 		if(MoraleTextIndex < 0){
 			MoraleTextIndex = 0;
 		}
-		MoraleIndexPercentage = MoraleTextIndex/(float)MoraleFactor;
+		MoraleIndexPercentage = MoraleTextIndex/MoraleFactor;
 		return GenEncouragement_labels[MoraleTextIndex];
 	}
 

@@ -51,7 +51,7 @@ public class InGameContextualInfoManager : MonoBehaviour
 
 	InGameContextualItemPrefabManager AddItemToList()
 	{
-		GameObject item = Instantiate(CtxItemPrefab1, ItemsContainer) as GameObject;
+		GameObject item = Instantiate(CtxItemPrefab1, ItemsContainer);
 		InGameContextualItemPrefabManager temp = item.GetComponent<InGameContextualItemPrefabManager>();
 		// InitInList resets the item, marking it available and parenting it under ItemsContainer.
 		temp.InitInList(this);

@@ -118,7 +118,7 @@ public class InGameTipsSystemManager : MonoBehaviour
         Debug.Log("ShowTip");
         TipTitle_TMP.text = "TAP TO CLOSE";
         TipDescription_TMP.text = TipToShow.Text;
-        TipIcon.GetComponent<Image>().sprite = TipToShow.Icon;
+        TipIcon.sprite = TipToShow.Icon;
 
         // Pauses the game while the tip is open; CloseTip makes the same call again when the tip
         // is dismissed.

@@ -374,7 +374,6 @@ public class MainAvatarController : MonoBehaviour
     /// </summary>
     private IEnumerator RollBackExplosion()
     {
-        float totalDuration = 1f;
         float playBackTime = 1f;
 
         ExplosionParticle.Clear();
@@ -407,7 +406,6 @@ public class MainAvatarController : MonoBehaviour
         {
             ExplosionParticle.Simulate(playBackTime);
             playBackTime -= Time.deltaTime;
-            totalDuration -= 0.015f;
             yield return new WaitForSeconds(0.01f);
         }
 

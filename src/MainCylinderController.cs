@@ -235,7 +235,7 @@ public class MainCylinderController : MonoBehaviour
 
         // Other items snap to 22.5 degree steps with no offset: 50 gives 45.
         snapIndex = (int)(CurrentSectionData.ItemRotation/22.5f);
-        snappedAngle = ((snapIndex * 22.5f) + 0);
+        snappedAngle = snapIndex * 22.5f;
 
         ItemManager.InitMe(snappedAngle);
 
