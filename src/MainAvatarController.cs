@@ -388,12 +388,12 @@ public class MainAvatarController : MonoBehaviour
         ExplosionSound.Play();
 
         ExplosionSoundElectric.ignoreListenerPause = true;
-        ExplosionSoundElectric.time = 1f;
+        ExplosionSoundElectric.time = playBackTime;
         ExplosionSoundElectric.pitch = -1f;
         ExplosionSoundElectric.Play();
 
         ExplosionSoundElectric_2.ignoreListenerPause = true;
-        ExplosionSoundElectric_2.time = 1f;
+        ExplosionSoundElectric_2.time = playBackTime;
         ExplosionSoundElectric_2.pitch = -1f;
         ExplosionSoundElectric_2.Play();
         #endregion Sounds
