@@ -25,6 +25,10 @@ public class HelixColorManager : MonoBehaviour
 
   [SerializeField] private Camera MainGameCamera;
 
+  /// <summary>
+  /// The tween fields start unset; Kill, Pause and Play on them rely on DOTween's extension methods
+  /// accepting a null tween.
+  /// </summary>
   private Tween WireColorTween;
   private Tween SolidColorTween;
 
@@ -45,10 +49,6 @@ public class HelixColorManager : MonoBehaviour
   [SerializeField] private Color WireColor2;
   [SerializeField] private Color SolidColor2;
 
-  /// <summary>
-  /// The tween fields start unset; Kill, Pause and Play on them rely on DOTween's extension methods
-  /// accepting a null tween.
-  /// </summary>
   private int ColorsListIndex;
 
   private float CycleLenght = 20;

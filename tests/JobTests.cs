@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test per job of jobs.md, each played from the start of the app as a player plays it.
+/// One test per job of the game, each played from the start of the app as a player plays it.
 /// </summary>
 public class JobTests : IDisposable
 {
